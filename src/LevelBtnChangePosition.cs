@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class LevelBtnChangePosition : MonoBehaviour {
+
+    Vector3 Newposition;
+
+	void Awake () {
+        Newposition = transform.position;
+	}
+
+    void Update() {
+
+        PositionChanging();
+    }
+
+    void PositionChanging() {
+
+        Vector3 FirstPos = new Vector3(507, 0, 0);
+        Vector3 SecondPos = new Vector3(372, 0, 29);
+
+        // The button eases back toward its Awake position, closing a deltaTime fraction of the gap
+        // each frame.
+        transform.position = Vector3.Lerp(transform.position, Newposition, Time.deltaTime * 1);
+    
+    }
+
+}

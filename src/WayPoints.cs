@@ -1,0 +1,76 @@
+using UnityEngine;
+[System.Serializable]
+	public class AllPoints{
+
+		public GameObject[] wayPoint;
+	}
+
+
+
+/// <summary>
+/// Moves pickerobject to the next waypoint of the saved level. It advances once the player is
+/// within 5 units and is hidden after the last waypoint.
+/// </summary>
+public class WayPoints : MonoBehaviour {
+
+	public AllPoints[] mywaypoints;
+
+	int i;
+
+	int currentLevels;
+
+	public GameObject player;
+
+	public GameObject pickerobject;
+
+    bool havei;
+
+	void Start () {
+
+		i = 0;
+        havei = false;
+		currentLevels = PlayerPrefs.GetInt ("Level");
+	}
+	
+	void Update () {
+        if(i <= (mywaypoints[currentLevels].wayPoint.Length))
+        {
+            pickerobject.SetActive(true);
+        }
+        if(i >= (mywaypoints[currentLevels].wayPoint.Length))
+        {
+            pickerobject.SetActive(false);
+            return;
+        }
+        pickerobject.transform.position = mywaypoints[currentLevels].wayPoint[i].transform.position;
+        print(i);
+        // A "Player"-tagged object must exist, or the distance check fails on null.
+        player = GameObject.FindGameObjectWithTag("Player");
+		if (Vector3.Distance (player.transform.position, mywaypoints [currentLevels].wayPoint [i].transform.position)< 5) {
+            if (i < (mywaypoints[currentLevels].wayPoint.Length))
+            {
+                i++;
+                havei = true;
+            }
+            else
+            {
+				i = mywaypoints [currentLevels].wayPoint.Length;
+                havei = false;
+            }
+		}
+	}
+
+	/// <summary>
+	/// This puts the car back at the last reached waypoint with zero velocity. i must be at least
+	/// 1. Rotation is applied even when the position is not.
+	/// </summary>
+	public void Continue(){
+        if (havei)
+        {
+            player.transform.position = mywaypoints[currentLevels].wayPoint[i - 1].transform.position;
+
+        }
+            player.transform.rotation = mywaypoints [currentLevels].wayPoint [i - 1].transform.rotation;
+		player.GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, 0);
+    }
+}
