@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuManger : MonoBehaviour {
+
+    public static bool Now;
+}
