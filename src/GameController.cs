@@ -359,6 +359,7 @@ public class GameController : MonoBehaviour {
         UiBtns[7].SetActive(false);
         Time.timeScale = 0.0001f;
         PausePanel.SetActive(true);
+        isgamepaused = true;
     }
 
     public void Resume()
@@ -374,6 +375,7 @@ public class GameController : MonoBehaviour {
         UiBtns[7].SetActive(true);
         Time.timeScale = 1;
         PausePanel.SetActive(false);
+        isgamepaused = false;
     }
 
     void ConinuePanelWork()
