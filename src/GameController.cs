@@ -82,7 +82,7 @@ public class GameController : MonoBehaviour {
 	}
     void Start() {
         Closeing = false;
-        tracer = 0;
+        if (!nothing) tracer = 0;
         conbtn = false;
         something = false;
         havemain = false;

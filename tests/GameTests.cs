@@ -102,7 +102,7 @@ public class GameTests
     }
 
     [Fact]
-    public void StartSpawnsTheSavedCarInTheSavedLevelAtPointsWhenNothingIsLeftSet()
+    public void StartSpawnsTheSavedCarInTheSavedLevelAtTheReachedPointWhenNothingIsLeftSet()
     {
         Run("pref Car 1");
         ToLevel(2);
@@ -110,8 +110,9 @@ public class GameTests
         Assert.True(On("Level2") && !On("Level0") && !On("Particle2") && On("Particle0"));
         Assert.Same(Car.transform, O("Camera").GetComponent<RCCCarCamera>().playerCar);
         GameController.nothing = true;
+        GameController.tracer = 1;
         Run("click GameController Retry");
-        Assert.True(Car.transform.position.Equals(O("Point2_0").transform.position) && !On("Trigger2_0") && On("Trigger2_1"));
+        Assert.True(Car.transform.position.Equals(O("Point2_1").transform.position) && !On("Trigger2_0") && !On("Trigger2_1") && On("Trigger2_2"));
     }
 
     [Fact]
