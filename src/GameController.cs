@@ -430,7 +430,7 @@ public class GameController : MonoBehaviour {
         }
         int minutes = (int)(leveltime[LevelControl] / 60f);
         int seconds = (int)(leveltime[LevelControl] % 60f);
-        TimerText.text = string.Empty + minutes + ":" + seconds + string.Empty;
+        TimerText.text = minutes + ":" + seconds;
 
         // The time is clamped to exactly 0 and the game is frozen. The adds flag limits the ad
         // call to once per run, while the panel and buttons are set again every frame.

@@ -14,7 +14,7 @@ public class LevelComplete : MonoBehaviour {
 
         if (victim.transform.tag == "Player")
         {
-            FindObjectOfType<GameController>().GetComponent<GameController>().CompleteInvoke();
+            FindObjectOfType<GameController>().CompleteInvoke();
             Invoke("showad", 0.3f);
             Time.timeScale = 1f;
         }

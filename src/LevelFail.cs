@@ -22,7 +22,7 @@ public class LevelFail : MonoBehaviour {
 
         if (victim.transform.tag == "Player")
         {
-            FindObjectOfType<GameController>().GetComponent<GameController>().LevelFail();
+            FindObjectOfType<GameController>().LevelFail();
             Time.timeScale = 1f;
             Showad();
         }
