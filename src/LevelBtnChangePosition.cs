@@ -15,9 +15,6 @@ public class LevelBtnChangePosition : MonoBehaviour {
 
     void PositionChanging() {
 
-        Vector3 FirstPos = new Vector3(507, 0, 0);
-        Vector3 SecondPos = new Vector3(372, 0, 29);
-
         // The button eases back toward its Awake position, closing a deltaTime fraction of the gap
         // each frame.
         transform.position = Vector3.Lerp(transform.position, Newposition, Time.deltaTime * 1);
