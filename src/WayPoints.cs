@@ -71,6 +71,6 @@ public class WayPoints : MonoBehaviour {
 
         }
             player.transform.rotation = mywaypoints [currentLevels].wayPoint [i - 1].transform.rotation;
-		player.GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, 0);
+		player.GetComponent<Rigidbody> ().velocity = Vector3.zero;
     }
 }

@@ -137,6 +137,7 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public static Vector3 zero => new Vector3(0, 0, 0);
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
