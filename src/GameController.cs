@@ -53,7 +53,7 @@ public class GameController : MonoBehaviour {
 
     public AudioSource completeaudio;
 
-    int temp;
+    int savedPoint;
 
     public static int tracer;
     public static int cv;
@@ -74,7 +74,7 @@ public class GameController : MonoBehaviour {
 
     public static bool havemain;
 
-    bool adds;
+    bool failAdAsked;
 	void Awake()
 	{
 		AdsManager.Instance.hideBanner ();
@@ -108,8 +108,8 @@ public class GameController : MonoBehaviour {
         islevelcomplete = false;
            
             MyLevels[LevelControl].parent.SetActive(true);
-        adds = false;
-        temp = PlayerPrefs.GetInt("point");
+        failAdAsked = false;
+        savedPoint = PlayerPrefs.GetInt("point");
         
       
             // This spawns the car at points[tracer] and disables triggers 0 through tracer, so
@@ -179,7 +179,7 @@ public class GameController : MonoBehaviour {
         {
             if(!Closeing && PlayerPrefs.GetInt("Set") == 1)
             {
-                ConinuePanelWork();
+                ContinuePanelWork();
             }
             
         }
@@ -238,7 +238,7 @@ public class GameController : MonoBehaviour {
         }
         else
         {
-            ConinuePanelWork();
+            ContinuePanelWork();
         }
 
         
@@ -378,7 +378,7 @@ public class GameController : MonoBehaviour {
         isgamepaused = false;
     }
 
-    void ConinuePanelWork()
+    void ContinuePanelWork()
     {
         UiBtns[0].SetActive(false);
         UiBtns[1].SetActive(false);
@@ -392,7 +392,7 @@ public class GameController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Closeing stops Update from calling ConinuePanelWork again.
+    /// Closeing stops Update from calling ContinuePanelWork again.
     /// </summary>
     public void CloseContinuePanel()
     {
@@ -432,15 +432,15 @@ public class GameController : MonoBehaviour {
         int seconds = (int)(leveltime[LevelControl] % 60f);
         TimerText.text = minutes + ":" + seconds;
 
-        // The time is clamped to exactly 0 and the game is frozen. The adds flag limits the ad
-        // call to once per run, while the panel and buttons are set again every frame.
+        // The time is clamped to exactly 0 and the game is frozen. The failAdAsked flag limits the
+        // ad call to once per run, while the panel and buttons are set again every frame.
         if (leveltime[LevelControl] <= 0)
         {
-            if (!adds)
+            if (!failAdAsked)
             {
                 AdsManager.Instance.levelfailed();
                 print("me  ");
-                adds = true;
+                failAdAsked = true;
             }
             FailPanel.SetActive(true);
             leveltime[LevelControl] = 0;
