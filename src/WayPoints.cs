@@ -17,7 +17,7 @@ public class WayPoints : MonoBehaviour {
 
 	int i;
 
-	int currentLevels;
+	int currentLevel;
 
 	public GameObject player;
 
@@ -29,32 +29,32 @@ public class WayPoints : MonoBehaviour {
 
 		i = 0;
         havei = false;
-		currentLevels = PlayerPrefs.GetInt ("Level");
+		currentLevel = PlayerPrefs.GetInt ("Level");
 	}
 	
 	void Update () {
-        if(i <= (mywaypoints[currentLevels].wayPoint.Length))
+        if(i <= (mywaypoints[currentLevel].wayPoint.Length))
         {
             pickerobject.SetActive(true);
         }
-        if(i >= (mywaypoints[currentLevels].wayPoint.Length))
+        if(i >= (mywaypoints[currentLevel].wayPoint.Length))
         {
             pickerobject.SetActive(false);
             return;
         }
-        pickerobject.transform.position = mywaypoints[currentLevels].wayPoint[i].transform.position;
+        pickerobject.transform.position = mywaypoints[currentLevel].wayPoint[i].transform.position;
         print(i);
         // A "Player"-tagged object must exist, or the distance check fails on null.
         player = GameObject.FindGameObjectWithTag("Player");
-		if (Vector3.Distance (player.transform.position, mywaypoints [currentLevels].wayPoint [i].transform.position)< 5) {
-            if (i < (mywaypoints[currentLevels].wayPoint.Length))
+		if (Vector3.Distance (player.transform.position, mywaypoints [currentLevel].wayPoint [i].transform.position)< 5) {
+            if (i < (mywaypoints[currentLevel].wayPoint.Length))
             {
                 i++;
                 havei = true;
             }
             else
             {
-				i = mywaypoints [currentLevels].wayPoint.Length;
+				i = mywaypoints [currentLevel].wayPoint.Length;
                 havei = false;
             }
 		}
@@ -67,10 +67,10 @@ public class WayPoints : MonoBehaviour {
 	public void Continue(){
         if (havei)
         {
-            player.transform.position = mywaypoints[currentLevels].wayPoint[i - 1].transform.position;
+            player.transform.position = mywaypoints[currentLevel].wayPoint[i - 1].transform.position;
 
         }
-            player.transform.rotation = mywaypoints [currentLevels].wayPoint [i - 1].transform.rotation;
+            player.transform.rotation = mywaypoints [currentLevel].wayPoint [i - 1].transform.rotation;
 		player.GetComponent<Rigidbody> ().velocity = Vector3.zero;
     }
 }
